@@ -1738,10 +1738,10 @@ public static class InGameSaveManager {
 				singleInfo = profileFolder.Name + Path.DirectorySeparatorChar + SDI.Name;
 				foreach (FileInfo Day_info in SDI.GetFiles()) {
 					singleInfo = profileFolder.Name + Path.DirectorySeparatorChar + SDI.Name + Path.DirectorySeparatorChar + Day_info.Name;
-					GameSaveDescription GSD = new GameSaveDescription();
-					GSD.Title = singleInfo;
-					GSD.TextDescription = singleInfo;
-					gameSavesDescriptions.Add(GSD);
+					GameSaveDescription gsd = new GameSaveDescription();
+					gsd.Title = singleInfo;
+					gsd.TextDescription = singleInfo;
+					gameSavesDescriptions.Add(gsd);
 				}
 			}
 			singleInfo = profileFolder.Name + Path.DirectorySeparatorChar + "ProfileInfo.json";

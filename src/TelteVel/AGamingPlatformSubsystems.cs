@@ -1,0 +1,7 @@
+using System.Collections.Generic;
+
+namespace TelteVel {
+	public abstract class AGamingPlatformSubsystems {
+		public Dictionary<GamingPlatformSubsystemType, IGamingPlatformSystem> Subsystems { get; protected set; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace TelteVel {
+	public interface IGamingPlatformSystem {
+		void Initialize();
+		void Shutdown();
+		void FixedUpdate();
+	}
+}

@@ -25,6 +25,10 @@ namespace TelteVel {
 			platform.FixedUpdate();
 		}
 
+		void OnDestroy() {
+			platform.Shutdown();
+		}
+
 		private void OnConnectionStateChanged(ConnectionState state) {
 			InGameSaveManager.CloudConnectionState = state;
 		}

@@ -1,0 +1,6 @@
+public class ActorDefinition {
+	public string name;
+	public bool passing;
+	public bool spectator;
+	public bool driver;
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class Autosort : MonoBehaviour {
+	public bool doNotUpdate;
+}

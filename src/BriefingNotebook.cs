@@ -1,0 +1,4 @@
+public static class BriefingNotebook {
+	public static void Hide() {
+	}
+}

@@ -1,0 +1,4 @@
+public class CarInfo {
+	public string sprite;
+	public int parkTime;
+}

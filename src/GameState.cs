@@ -1,0 +1,10 @@
+public enum GameState {
+	None,
+	MainMenu,
+	Intro,
+	Briefing,
+	Game,
+	Debriefing,
+	GameOver,
+	Credits
+}

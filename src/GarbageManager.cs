@@ -1,0 +1,3 @@
+public static class GarbageManager {
+	public static bool IsActive;
+}

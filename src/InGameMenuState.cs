@@ -1,0 +1,13 @@
+public enum InGameMenuState {
+	None,
+	Initialized,
+	Hidden,
+	TopMenu,
+	Options,
+	RewindTime,
+	Restart,
+	LoadGame,
+	LoadDay,
+	NewGame,
+	ExitToMainMenu
+}

@@ -1,0 +1,5 @@
+// In the order of GameSettings.Languages.
+public enum Language {
+	English,
+	German
+}

@@ -1,0 +1,4 @@
+public static class Notes {
+	public static void LoadNotes() {
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class PassingNPC : MonoBehaviour {
+	public Transform spawn;
+	public Transform despawn;
+	public bool isSimplePasserby;
+	public bool isPanicked;
+}

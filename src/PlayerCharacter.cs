@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class PlayerCharacter : MonoBehaviour {
+	public bool NotBusy = true;
+}

@@ -1,0 +1,3 @@
+public class TimerNPC {
+	public int time;
+}

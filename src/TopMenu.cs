@@ -1,0 +1,8 @@
+using UnityEngine;
+using TMPro;
+
+public class TopMenu : MonoBehaviour {
+	public TextMeshProUGUI continueText;
+	public TextMeshProUGUI restartText;
+	public TextMeshProUGUI optionsText;
+}

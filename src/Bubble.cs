@@ -159,7 +159,8 @@ public class Bubble : MonoBehaviour
 
                 if (iter > 3)
                 {
-                    ShowTail(tailBottom);
+                    attempted = Placement.Bottom;
+                    fPosition.x = sPosition.x;
                     break;
                 }
 
@@ -175,7 +176,7 @@ public class Bubble : MonoBehaviour
                 if (attempted == Placement.BottomLeft)
                 {
                     leftEdge = (int)fPosition.x;
-                    rightEdge = (int)(fPosition.x + bubbleSize + blSize.x);
+                    rightEdge = (int)(fPosition.x + bubbleSize / 2 + blSize.x);
 
                     if (rightEdge > rightBoundary)
                     {
@@ -188,7 +189,7 @@ public class Bubble : MonoBehaviour
                 }
                 else if (attempted == Placement.BottomRight)
                 {
-                    leftEdge = (int)(fPosition.x - bubbleSize - brSize.x);
+                    leftEdge = (int)(fPosition.x - bubbleSize / 2 - brSize.x);
                     rightEdge = (int)fPosition.x;
 
                     if (leftEdge < leftBoundary)

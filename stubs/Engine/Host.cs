@@ -27,8 +27,7 @@ namespace UnityEngine {
 		public static List<GameObject> Roots() { return new List<GameObject>(roots); }
 
 		public static void Reset() {
-			foreach (GameObject g in roots.ToArray()) DestroyNow(g);
-			roots.Clear();
+			while (roots.Count > 0) foreach (GameObject g in roots.ToArray()) DestroyNow(g);
 			destroyQueue.Clear();
 			coroutines.Clear();
 			pendingScene = null;

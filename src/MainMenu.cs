@@ -511,11 +511,11 @@ public class MainMenu : StateKitLite<MainMenuStates>
     }
     public void LoadSpecificDay()
     {
-        Belt.Instance.isTicketVisible = true;
-        Game.IsLoadSpecificDay = true;
         // int.Parse throws on empty or non-numeric text, which stops the method before any state
         // change.
         dayToLoad = int.Parse(dayField.text);
+        Belt.Instance.isTicketVisible = true;
+        Game.IsLoadSpecificDay = true;
         Debug.Log("[Main Menu] Continue");
         finishAction = FinishActions.ContinueGame;
         currentState = MainMenuStates.WaitForFadeOut;

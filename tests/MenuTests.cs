@@ -19,10 +19,7 @@ public class MenuTests : EngineTest, IDisposable {
 		Defaults();
 		// A new run of the program: first menu, cloud not reached yet.
 		typeof(MainMenu).GetField("StartApp", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-		foreach (var (n, v) in new (string, object)[] { ("_platformConnected", false), ("_gSaves", null), ("notEndYet", true), ("loadingSave", false), ("cloudConnectionState", ConnectionState.Connected) }) {
-			typeof(InGameSaveManager).GetField(n, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, v);
-		}
-		InGameSaveManager.Synchronizing = false;
+		NewRun();
 		GooglePlaySavedGamesManager.CloudFolder = null;
 		Application.platform = RuntimePlatform.Android;
 		Scene.RegisterScenes();
@@ -46,13 +43,6 @@ public class MenuTests : EngineTest, IDisposable {
 		Globals.LocalVariables.Clear();
 		Globals.GameVariables = new Dictionary<string, int>() { { "money", 0 }, { "police", 1 }, { "mafia", 2 }, { "gang", 3 }, { "day", 1 } };
 		Globals.GameOverReason = null;
-	}
-
-	// The folders ProfileChooser.SetProfile points the save manager at.
-	void Use(string slot) {
-		InGameSaveManager.choosenProfilePath = Path.Combine(DataPath, "Profiles", slot);
-		InGameSaveManager.profileDaySavesPath = Path.Combine(InGameSaveManager.choosenProfilePath, "BeatCopSaves18");
-		InGameSaveManager.profileInDaySavesPath = Path.Combine(InGameSaveManager.choosenProfilePath, "BeatCopInDaySaves18");
 	}
 
 	// Every slot (the program takes the first folder listed): in-day saves (day, hhmm, money), then day saves.

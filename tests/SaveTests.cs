@@ -2,13 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
 using Ionic.Zip;
 using Newtonsoft.Json;
-using TelteVel;
 using UnityEngine;
 using Xunit;
 
@@ -19,9 +17,10 @@ public abstract class SaveCloudTest : EngineTest {
 	protected SaveCloudTest() {
 		GooglePlaySavedGamesManager.CloudFolder = null;
 		ProfileChooser.SetStandardFolderStruct();
-		InGameSaveManager.choosenProfilePath = Slot = Path.Combine(DataPath, "Profiles", "SLOT1");
-		InGameSaveManager.profileDaySavesPath = Days = Path.Combine(Slot, "BeatCopSaves18");
-		InGameSaveManager.profileInDaySavesPath = InDay = Path.Combine(Slot, "BeatCopInDaySaves18");
+		Use("SLOT1");
+		Slot = InGameSaveManager.choosenProfilePath;
+		Days = InGameSaveManager.profileDaySavesPath;
+		InDay = InGameSaveManager.profileInDaySavesPath;
 		InGameSaveManager.profileStruct = default(ProfileChooser.ProfileInfoStruct);
 		InGameSaveManager.blockSaves = InGameSaveManager.blockSaveInfo = false;
 		InGameSaveManager.sceneDump = null;
@@ -32,10 +31,7 @@ public abstract class SaveCloudTest : EngineTest {
 	// A new program run: the sync state it starts with, then the scenes and frames.
 	protected void Boot(bool android = false, int frames = 1) {
 		EngineHost.Reset();
-		foreach (var (n, v) in new (string, object)[] { ("_platformConnected", false), ("_gSaves", null), ("notEndYet", true), ("loadingSave", false), ("cloudConnectionState", ConnectionState.Connected) }) {
-			typeof(InGameSaveManager).GetField(n, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, v);
-		}
-		InGameSaveManager.Synchronizing = false;
+		NewRun();
 		Application.platform = android ? RuntimePlatform.Android : RuntimePlatform.LinuxPlayer;
 		Scene.RegisterScenes();
 		Scene.BuildPersistentRoot();

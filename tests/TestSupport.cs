@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Reflection;
+using TelteVel;
 using UnityEngine;
 using Xunit;
 
@@ -18,6 +20,21 @@ public abstract class EngineTest : IDisposable {
 		Application.persistentDataPath = DataPath;
 		Application.platform = RuntimePlatform.LinuxPlayer;
 		Console.SetOut(Log);
+	}
+
+	// A new run of the program: the cloud sync state InGameSaveManager starts with.
+	protected static void NewRun() {
+		foreach (var (n, v) in new (string, object)[] { ("_platformConnected", false), ("_gSaves", null), ("notEndYet", true), ("loadingSave", false), ("cloudConnectionState", ConnectionState.Connected) }) {
+			typeof(InGameSaveManager).GetField(n, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, v);
+		}
+		InGameSaveManager.Synchronizing = false;
+	}
+
+	// The folders ProfileChooser.SetProfile points the save manager at.
+	protected void Use(string slot) {
+		InGameSaveManager.choosenProfilePath = Path.Combine(DataPath, "Profiles", slot);
+		InGameSaveManager.profileDaySavesPath = Path.Combine(InGameSaveManager.choosenProfilePath, "BeatCopSaves18");
+		InGameSaveManager.profileInDaySavesPath = Path.Combine(InGameSaveManager.choosenProfilePath, "BeatCopInDaySaves18");
 	}
 
 	public void Dispose() {

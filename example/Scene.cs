@@ -82,6 +82,9 @@ public static class Scene {
 		cc.arrestTexture = new Texture2D(32, 32);
 		cc.shootTexture = new Texture2D(32, 32);
 		cc.getinTexture = new Texture2D(32, 32);
+		MouseEmulatorScript emulator = Make("mouseEmulator", r).AddComponent<MouseEmulatorScript>();
+		emulator.cursor = Make("cursor", emulator.transform).AddComponent<Image>();
+		emulator.sprites = new[] { "Arrow", "Clock", "Examine", "Negative", "Getin", "Arrest" }.Select(n => new Sprite { name = n }).ToArray();
 		BuildMenus(r);
 		Make("EventSystem", r).AddComponent<EventSystem>();
 		UnityEngine.Object.DontDestroyOnLoad(root);

@@ -160,6 +160,23 @@ public class PieceTests : EngineTest, IDisposable {
 	}
 
 	[Fact]
+	public void BubbleOptionIsSelectedUnderTheEmulatedCursorOnTv() {
+		Bubble b = SpawnBubble(200);
+		Game.IsAndroidTV = true;
+		GameObject option = Sized(b.option1Text.transform.parent.gameObject, 100, 40);
+		option.AddComponent<HighlightButtonFromEmulator>();
+		b.Show(Speaker(), Bubble.Placement.Bottom);
+		EngineHost.RunFrame();
+		Transform cursor = MouseEmulatorScript.instance.cursor.transform;
+		cursor.position = option.transform.position + new Vector3(60, 0, 0);
+		EngineHost.RunFrame();
+		Assert.NotSame(option, EventSystem.current.currentSelectedGameObject);
+		cursor.position = option.transform.position + new Vector3(40, 15, 0);
+		EngineHost.RunFrame();
+		Assert.Same(option, EventSystem.current.currentSelectedGameObject);
+	}
+
+	[Fact]
 	public void BubbleFxFadesAndMovesThenDestroysItself() {
 		BubbleFX fx = Add<BubbleFX>("fx");
 		fx.textComponent = Add<TextMeshProUGUI>("text", fx.transform);
@@ -225,9 +242,7 @@ public class PieceTests : EngineTest, IDisposable {
 	[Fact]
 	public void CustomCursorChangesOnlyOnTv() {
 		Root();
-		MouseEmulatorScript emulator = Add<MouseEmulatorScript>("mouseEmulator");
-		emulator.cursor = Add<Image>("cursor", emulator.transform);
-		emulator.sprites = new[] { "Arrow", "Clock", "Examine", "Negative", "Getin", "Arrest" }.Select(n => new Sprite { name = n }).ToArray();
+		MouseEmulatorScript emulator = MouseEmulatorScript.instance;
 		CustomCursor c = CustomCursor.Instance;
 		c.SetDefaultCursor(CustomCursor.Cursors.Busy);
 		Assert.Null(Cursor.texture);

@@ -191,7 +191,7 @@ namespace UnityEngine {
 			}
 		}
 
-		static void StopCoroutines(MonoBehaviour b) {
+		internal static void StopCoroutines(MonoBehaviour b) {
 			foreach (Coroutine co in coroutines) {
 				if (ReferenceEquals(co.owner, b)) co.done = true;
 			}

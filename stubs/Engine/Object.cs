@@ -125,6 +125,8 @@ namespace UnityEngine {
 			EngineHost.Step(co);
 			return co;
 		}
+
+		public void StopAllCoroutines() { EngineHost.StopCoroutines(this); }
 	}
 
 	public sealed class GameObject : Object {

@@ -111,7 +111,7 @@ public static class InGameSaveManager {
 	public static void SwitchGameOver(bool value) {
 		profileStruct.GameOver = value;
 		ProfileChooser.WriteToProfileInfo(profileStruct.GameOver, DateTime.Now);
-		if (value) {
+		if (value && GetLastAutoSave("NO") != null) {
 			updateSaveAndProfileInfoOnCloud(CloudChangeMode.Delete, new FileInfo(choosenProfilePath), GetLastAutoSave("NO"));
 			File.Delete(GetLastAutoSave("NO").FullName);
 		}
@@ -300,12 +300,12 @@ public static class InGameSaveManager {
 		Globals.TicketsIssued = DataToSave.TI;
 		Globals.TicketsRequired = DataToSave.TR;
 		Notebook.unseenCount = DataToSave.UC;
-		// Notes are loaded into the emptied notebook before the saved entries are added, so a tab
-		// present in both throws on the duplicate key.
+		// Notes are loaded into the emptied notebook before the saved entries are added; a saved tab
+		// replaces what note loading put in that tab.
 		Notebook.entries.Clear();
 		Notes.LoadNotes();
 		foreach (KeyValuePair<Notebook.Tabs, List<Notebook.Entry>> kvp in DataToSave.E) {
-			Notebook.entries.Add(kvp.Key, new List<Notebook.Entry>());
+			Notebook.entries[kvp.Key] = new List<Notebook.Entry>();
 			foreach (Notebook.Entry E in kvp.Value) {
 				Notebook.entries[kvp.Key].Add(E);
 			}
@@ -1316,6 +1316,7 @@ public static class InGameSaveManager {
 		while (!PlatformConnected) {
 			yield return null;
 		}
+		GamingPlatformManager.GameSaves.GameSavesDescriptionsLoaded -= DescriptionsLoaded;
 		GamingPlatformManager.GameSaves.GameSavesDescriptionsLoaded += DescriptionsLoaded;
 		GamingPlatformManager.GameSaves.RequestForGameSavesDescriptions();
 		
@@ -1349,7 +1350,7 @@ public static class InGameSaveManager {
 			return;
 		}
 		if (PlatformConnected) {
-			Debug.Log("[InGameSaveManager]Delete save: " + title + " " + _gSaves.Count);
+			Debug.Log("[InGameSaveManager]Delete save: " + title + " " + (_gSaves != null ? _gSaves.Count : 0));
 			// Path separators are replaced with "__" in cloud titles; LoadGameSaveResult turns
 			// "__" back into separators.
 			if (title.Contains("/") || title.Contains(Path.DirectorySeparatorChar+"")) {
@@ -1374,7 +1375,7 @@ public static class InGameSaveManager {
 			return;
 		}
 		if (PlatformConnected) {
-			Debug.Log("[InGameSaveManager]Modificate save: " + saveDesc.Title + " " + _gSaves.Count);
+			Debug.Log("[InGameSaveManager]Modificate save: " + saveDesc.Title + " " + (_gSaves != null ? _gSaves.Count : 0));
 			AddSaveToCloud(saveDesc);
 		}
 	}
@@ -1391,7 +1392,7 @@ public static class InGameSaveManager {
 			return;
 		}
 		if (PlatformConnected) {
-			Debug.Log("[InGameSaveManager]Add save: "+saveDesc.Title + " " + _gSaves.Count);
+			Debug.Log("[InGameSaveManager]Add save: "+saveDesc.Title + " " + (_gSaves != null ? _gSaves.Count : 0));
 			byte[] byteArr = File.ReadAllBytes(Application.persistentDataPath + Path.DirectorySeparatorChar + "Profiles" + Path.DirectorySeparatorChar + saveDesc.Title);
 			Debug.Log("[InGameSaveManager]Wysylam " + byteArr.Length + " bytow");
 			GameSave save = new GameSave();
@@ -1616,6 +1617,7 @@ public static class InGameSaveManager {
 		syncStartTime = DateTime.Now;
 		
 		Debug.Log("[InGameSaveManager]SynchronizeSaves() I found " + _gSaves.Count + " saves on cloud");
+		GamingPlatformManager.GameSaves.LoadGameSaveResult -= LoadGameSaveResult;
 		GamingPlatformManager.GameSaves.LoadGameSaveResult += LoadGameSaveResult;
 		
 		string path = Application.persistentDataPath + Path.DirectorySeparatorChar + "Profiles";
@@ -1684,8 +1686,10 @@ public static class InGameSaveManager {
 			}
 			loadingSave = false;
 		} catch(Exception e) {
-			// Logs the whole data folder before the exception is rethrown.
+			// Logs the whole data folder and ends the wait for this load before the exception is
+			// rethrown.
 			RecursiveDirectorySearchFunction(new DirectoryInfo(Application.persistentDataPath));
+			loadingSave = false;
 			throw e;
 		}
 	}
@@ -1710,6 +1714,7 @@ public static class InGameSaveManager {
 			return;
 		}
 		Synchronizing = true;
+		notEndYet = true;
 		if (GamingPlatformManager.GameSaves.Initialized) {
 			Debug.Log("[InGameSaveManager]CheckCloudSaves() GameSaves initialized");
 		} else {
@@ -1782,6 +1787,7 @@ public static class InGameSaveManager {
 
 		waitForAndroidCloud = true;
 
+		GamingPlatformManager.GameSaves.GameSavesDescriptionsLoaded -= DescriptionsLoadedAndroid;
 		GamingPlatformManager.GameSaves.GameSavesDescriptionsLoaded += DescriptionsLoadedAndroid;
 		GamingPlatformManager.GameSaves.RequestForGameSavesDescriptions();
 

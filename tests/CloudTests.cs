@@ -67,6 +67,21 @@ public class CloudTests : SaveCloudTest {
 		Assert.Equal("local", Encoding.UTF8.GetString(CloudData(Save1000)));
 	}
 
+	// A second sync in the same run (as Game.Start runs it) waits for its downloads.
+	[Fact]
+	public void SecondSyncInARunWaitsForItsDownloads() {
+		Touch(InDay, "BeatCopInDaySave02_0930.json");
+		ProfileChooser.WriteToProfileInfo(false, DateTime.Now.AddHours(-1));
+		Boot(true, 100);
+		Boot(true, 100);
+		File.Delete(Path.Combine(InDay, "BeatCopInDaySave02_0930.json"));
+		ProfileChooser.WriteToProfileInfo(false, DateTime.Now.AddHours(-2));
+		InGameSaveManager.GameSavesDescriptionsFileControl();
+		InGameSaveManager.CheckCloudSaves();
+		while (InGameSaveManager.Synchronizing && Time.time < 100) EngineHost.RunFrame();
+		Assert.Equal(new[] { "BeatCopInDaySave02_0930.json" }, Names(InDay));
+	}
+
 	[Fact]
 	public void GameSavesQueue_OneJobAtATime_TenRetries_UnmatchedResultsKept() {
 		Boot(true, 100);

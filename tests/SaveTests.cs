@@ -248,6 +248,10 @@ public class SaveTests : SaveCloudTest {
 		InGameSaveManager.SwitchGameOver(false);
 		Assert.False(Info().GameOver);
 		Assert.Equal(new[] { "BeatCopInDaySave02_0930.json" }, Names(InDay));
+		// With no in-day save left, game over is still written.
+		File.Delete(Path.Combine(InDay, "BeatCopInDaySave02_0930.json"));
+		InGameSaveManager.SwitchGameOver(true);
+		Assert.True(Info().GameOver);
 	}
 
 	[Fact]

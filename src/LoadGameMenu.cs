@@ -135,7 +135,7 @@ public class LoadGameMenu : MonoBehaviour
 				}
 				else
 				{
-					if (scrollViewContent.transform.GetChild(0) != null)
+					if (scrollViewContent.transform.childCount > 0)
 					{
 						scrollViewContent.transform.GetChild(0).GetComponent<Button>().Select();
 						loadButtonSelected = true;
@@ -168,7 +168,7 @@ public class LoadGameMenu : MonoBehaviour
 				}
 				else
 				{
-					if (scrollViewContent.transform.GetChild(0) != null)
+					if (scrollViewContent.transform.childCount > 0)
 					{
 						scrollViewContent.transform.GetChild(0).GetComponent<Button>().Select();
 						loadButtonSelected = true;
@@ -214,15 +214,12 @@ public class LoadGameMenu : MonoBehaviour
 			
 		}
 
-        if (scrollViewContent.transform.GetChild(0) != null)
+        if (scrollViewContent.transform.childCount > 0)
 		{
 			scrollViewContent.transform.GetChild(0).GetComponent<Button>().Select();
 			loadButtonSelected = true;
 			choosenButton = 0;
         }
-		scrollViewContent.transform.GetChild(0).GetComponent<Button>().Select();
-		loadButtonSelected = true;
-		choosenButton = 0;
 		
 	}
 	

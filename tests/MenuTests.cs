@@ -222,10 +222,18 @@ public class MenuTests : EngineTest, IDisposable {
 
 	[Fact]
 	public void Job05_LoadMenuListsInDaySavesNavigatesAndAsksUnlessNewest() {
-		Everywhere(new[] { 2, 930, 5, 2, 1000, 7 }, 1);
+		Everywhere(new int[0], 1);
 		StartUp();
-		Do("click loadGameBtn");
 		Transform content = LoadGameMenu.Instance.scrollViewContent.transform;
+		Do("click loadGameBtn");
+		Do("axis Vertical -1");
+		Assert.Equal(0, content.childCount);
+		Assert.DoesNotContain("[Error] ArgumentOutOfRangeException", Log.ToString());
+		Do("click cancelButton");
+		Save(2, 930, 5);
+		Save(2, 1000, 7);
+
+		Do("click loadGameBtn");
 		string[] times = Enumerable.Range(0, content.childCount).Select(i => content.GetChild(i).GetComponent<LoadButton>().GameTimeText.text).ToArray();
 		Assert.Equal(new[] { "Day 2\n09:30", "Day 2\n10:00" }, times.OrderBy(t => t));
 		Assert.StartsWith("$5\nPolice: 1", content.GetChild(Array.IndexOf(times, "Day 2\n09:30")).GetComponent<LoadButton>().StatsText.text);

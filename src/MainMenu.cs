@@ -478,6 +478,7 @@ public class MainMenu : StateKitLite<MainMenuStates>
     {
         Game.Instance.dayToLoad = day;
         Game.IsLoadGame = true;
+        finishAction = FinishActions.RewindDay;
         currentState = MainMenuStates.WaitForFadeOut;
     }
 

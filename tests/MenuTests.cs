@@ -309,6 +309,13 @@ public class MenuTests : EngineTest, IDisposable {
 	public void Job07_RewindListsDaySavesAndLeadsToBriefing_DayFieldRefusesText() {
 		Everywhere(new int[0], 1, 2);
 		StartUp();
+		MainMenu.Instance.DayBtnHandler(1);
+		Do("wait 0.6");
+		Assert.Equal(GameState.Briefing, Game.Instance.CurrentState);
+		Assert.True(Game.IsLoadGame && Game.Instance.dayToLoad == 1);
+		Do("key LeftShift+R");
+		Do("wait 1");
+		Game.IsLoadGame = false;
 		Do("click rewindBtn");
 		Assert.Equal("Day 1", Scene.Find("days0").GetComponent<RewindTimeDay>().title.text);
 		Assert.Equal("Day 2", Scene.Find("days1").GetComponent<RewindTimeDay>().title.text);

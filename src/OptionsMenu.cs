@@ -461,6 +461,10 @@ public class OptionsMenu : MonoBehaviour {
     }
 
     public void ApplyBtnHandler() {
+        if (resolutions.Count > 0 && (currentResolutionIndex != lastResolutionIndex || windowedToggle.isOn != isWindowed)) {
+            Screen.SetResolution(resolutions[currentResolutionIndex].width, resolutions[currentResolutionIndex].height, !windowedToggle.isOn);
+        }
+
         if(AnyChanges) {
             UpdateInitSettings();
         }

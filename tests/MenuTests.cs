@@ -34,6 +34,9 @@ public class MenuTests : EngineTest, IDisposable {
 
 	static void Defaults() {
 		Time.deltaTime = 0.02f;
+		Screen.width = 1920;
+		Screen.height = 1080;
+		Screen.fullScreen = true;
 		Strings.ChangeLanguage(Strings.CodeToLanguage("en"));
 		InGameSaveManager.profileStruct = default(ProfileChooser.ProfileInfoStruct);
 		InGameSaveManager.choosenProfilePath = InGameSaveManager.profileDaySavesPath = InGameSaveManager.profileInDaySavesPath = null;
@@ -279,6 +282,8 @@ public class MenuTests : EngineTest, IDisposable {
 		Do("click languageUpBtn");
 		Do("click volBtnDown");
 		Do("click conversationUpBtn");
+		Do("click resolutionDownBtn");
+		Do("toggle windowedToggle");
 		Assert.Equal("Deutsch", Text("languageText"));
 		Assert.Equal("9", Text("volumeValueText"));
 		Assert.Equal(string.Format("{0:0.00}x", 1.5f), Text("conversationText"));
@@ -288,6 +293,7 @@ public class MenuTests : EngineTest, IDisposable {
 		Assert.Equal(90f, PlayerPrefs.GetFloat("volume"));
 		Assert.Equal(150, PlayerPrefs.GetInt("conversationSpeed"));
 		Assert.Equal(150, Conversations.conversationSpeedValue);
+		Assert.Equal((1280, 720, false), (Screen.width, Screen.height, Screen.fullScreen));
 		Assert.Null(Scene.Find("optionsMenu"));
 		Assert.Equal(InGameMenuState.Hidden, Menus.Instance.GetCurrentState());
 		Assert.NotNull(Scene.FindButton("newGameBtn"));

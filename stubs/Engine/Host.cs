@@ -266,6 +266,12 @@ namespace UnityEngine {
 			new Resolution { width = 1280, height = 720 },
 			new Resolution { width = 1920, height = 1080 }
 		};
+
+		public static void SetResolution(int width, int height, bool fullscreen) {
+			Screen.width = width;
+			Screen.height = height;
+			fullScreen = fullscreen;
+		}
 	}
 
 	public enum RuntimePlatform { LinuxPlayer, Android, tvOS }

@@ -24,14 +24,19 @@ public class RedirectMove : MonoBehaviour {
     void Awake()
     {
         thisButton = GetComponent<Button>();
-        // Subscribes to static events and never unsubscribes, so destroyed instances stay
-        // registered.
+        // Subscribes to static events; OnDestroy unsubscribes.
         OptionsMenu.CheckButtonEnabled += CheckButtonsEnabled;
         OptionsMenu.ResetButtonsNavigation += ReturnToStandard;
         standardUpS = thisButton.navigation.selectOnUp;
         standardDownS = thisButton.navigation.selectOnDown;
         standardLeftS = thisButton.navigation.selectOnLeft;
         standardRightS = thisButton.navigation.selectOnRight;
+    }
+
+    void OnDestroy()
+    {
+        OptionsMenu.CheckButtonEnabled -= CheckButtonsEnabled;
+        OptionsMenu.ResetButtonsNavigation -= ReturnToStandard;
     }
 
     void Update()

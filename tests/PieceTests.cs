@@ -441,6 +441,10 @@ public class PieceTests : EngineTest, IDisposable {
 		OptionsMenu.ResetButtonsNavigation();
 		Assert.Same(up, b.navigation.selectOnUp);
 		Assert.Same(right, b.navigation.selectOnRight);
+		UnityEngine.Object.Destroy(b.gameObject);
+		EngineHost.RunFrame();
+		OptionsMenu.CheckButtonEnabled?.Invoke();
+		Assert.Same(up, b.navigation.selectOnUp);
 	}
 
 	[Fact]

@@ -132,10 +132,8 @@ public class CustomCursor : MonoBehaviour
                     MouseEmulatorScript.instance.SetCursor("Getin", new Vector2(15, 15));
                     break;
 
-                // Arrest uses the getin texture for the system cursor but the "Arrest" sprite for
-                // the emulated one.
                 case Cursors.Arrest:
-                    Cursor.SetCursor(getinTexture, new Vector2(15, 15), CursorMode.Auto);
+                    Cursor.SetCursor(arrestTexture, new Vector2(15, 15), CursorMode.Auto);
                     MouseEmulatorScript.instance.SetCursor("Arrest", new Vector2(15, 15));
                     break;
             }

@@ -249,7 +249,7 @@ public class PieceTests : EngineTest, IDisposable {
 		Assert.Null(emulator.cursor.sprite);
 		Game.IsAndroidTV = true;
 		c.SetLocalCursor(CustomCursor.Cursors.Arrest);
-		Assert.Same(c.getinTexture, Cursor.texture);
+		Assert.Same(c.arrestTexture, Cursor.texture);
 		Assert.Equal("Arrest", emulator.cursor.sprite.name);
 		c.RestoreDefaultCursor();
 		Assert.Same(c.clockTexture, Cursor.texture);

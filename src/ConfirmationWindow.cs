@@ -66,13 +66,13 @@ public class ConfirmationWindow : MonoBehaviour
             if (RestartDay != null && LoadDay != null)
             {
 
+                RestartDay.gameObject.SetActive(true);
+                LoadDay.gameObject.SetActive(true);
+
                 if(Game.isTvOS || Game.IsAndroidTV)
                 {
                     RestartDay.Select();
                 }
-
-                RestartDay.gameObject.SetActive(true);
-                LoadDay.gameObject.SetActive(true);
             }
         }
     }

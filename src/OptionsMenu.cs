@@ -317,6 +317,7 @@ public class OptionsMenu : MonoBehaviour {
         if(volumeValueText != null) {
             volumeValueText.text = (volumeVal / 10).ToString();
         }
+        slider.SetValueWithoutNotify(volumeVal);
         initVolumeValue = volumeVal;
         PlayerPrefs.SetFloat("volume", volumeVal);
         AkSoundEngine.SetRTPCValue("MasterVolume", volumeVal);

@@ -178,6 +178,8 @@ namespace UnityEngine.UI {
 				onValueChanged.Invoke(value);
 			}
 		}
+
+		public void SetValueWithoutNotify(float input) { current = input; }
 	}
 
 	public class Scrollbar : Selectable {

@@ -139,13 +139,13 @@ public class ProfileChooser : MonoBehaviour
     }
 
     /// <summary>
-    /// The caller's time is stored into InGameSaveManager.profileStruct first and that struct is
-    /// serialised, so the GameOver written is whatever the struct already holds, not the gameover
-    /// argument.
+    /// Writes the gameover and time arguments; the shared InGameSaveManager.profileStruct takes the
+    /// time only when the chosen profile is written.
     /// </summary>
     public static void WriteToProfileInfo(bool gameover, DateTime time, string profilePath = "")
     {
-        InGameSaveManager.profileStruct.LastSaveTime = time;
+        if (profilePath == String.Empty)
+            InGameSaveManager.profileStruct.LastSaveTime = time;
 
         string structPath;
         if (profilePath == String.Empty)
@@ -158,7 +158,7 @@ public class ProfileChooser : MonoBehaviour
             Debug.Log("<color=\"blue\"> ===---===Try to zip ProfileInfo for:" + packagedProfileInfo + "===---===</Color>");
             // -1 turns off parallel deflate, so compression stays on one thread.
             zip.ParallelDeflateThreshold = -1;
-            zip.AddEntry("ProfileInfo", JsonConvert.SerializeObject(InGameSaveManager.profileStruct, formatting: Formatting.None));
+            zip.AddEntry("ProfileInfo", JsonConvert.SerializeObject(new ProfileInfoStruct(gameover, time), formatting: Formatting.None));
             zip.Save(packagedProfileInfo);
         }
     }
@@ -349,9 +349,8 @@ public class ProfileChooser : MonoBehaviour
 
     private string GetSaveDate(FileInfo SaveFile)
     {
-        // The format uses hh, a 12-hour clock without AM or PM, and the file's last access time,
-        // not its write time.
-        string t = lastLang + $"{SaveFile.LastAccessTime:dd/MM/yy hh:mm}";
+        // The file's last write time, on the 24-hour clock.
+        string t = lastLang + $"{SaveFile.LastWriteTime:dd/MM/yy HH:mm}";
         lastLang = String.Empty;
         return t;
     }

@@ -50,6 +50,8 @@ public class LoadGameMenu : MonoBehaviour
 	private void Awake()
 	{
 		Instance = this;
+		// Any scrollbar movement restores full alpha; Update then fades it out again.
+		verticalScrollbar.onValueChanged.AddListener(delegate(float a) { ValueChangeCheck(); });
 		// Starts hidden; OnEnable rebuilds the list each time the menu is shown.
 		gameObject.SetActive(false);
 	}
@@ -58,8 +60,6 @@ public class LoadGameMenu : MonoBehaviour
 	{
 		// 1 is the top of the list.
 		loadGameScrollView.GetComponent<ScrollRect>().verticalNormalizedPosition = 1f;
-		// Any scrollbar movement restores full alpha; Update then fades it out again.
-		verticalScrollbar.onValueChanged.AddListener(delegate(float a) { ValueChangeCheck(); });
 		if(logo != null) 
 		{
 			logo.SetActive(false);
@@ -245,8 +245,8 @@ public class LoadGameMenu : MonoBehaviour
 
 	private string prepareDateText(FileInfo saveFile)
 	{
-		// hh is the 12-hour clock, and the time shown is the file's last access time.
-		var result = lastLang + string.Format("{0:dd/MM/yy \nhh:mm:ss}", saveFile.LastAccessTime);
+		// hh is the 12-hour clock, and the time shown is the file's last write time.
+		var result = lastLang + string.Format("{0:dd/MM/yy \nhh:mm:ss}", saveFile.LastWriteTime);
 		lastLang = string.Empty;
 		return result;
 	}

@@ -33,9 +33,9 @@ public class SaveOnGuiDebug : MonoBehaviour {
 
     void Update()
     {
-        // A three-finger touch toggles every frame it lasts, so holding it flips the flag
-        // repeatedly.
-        if (Input.GetKeyDown(KeyCode.V) || Input.touches.Length >= 3)
+        // A three-finger touch toggles only on the frame a finger lands, so holding it flips the
+        // flag once.
+        if (Input.GetKeyDown(KeyCode.V) || (Input.touches.Length >= 3 && System.Array.Exists(Input.touches, t => t.phase == TouchPhase.Began)))
         {
             DrawGizmo = !DrawGizmo;
         }

@@ -245,8 +245,8 @@ public class LoadGameMenu : MonoBehaviour
 
 	private string prepareDateText(FileInfo saveFile)
 	{
-		// hh is the 12-hour clock, and the time shown is the file's last write time.
-		var result = lastLang + string.Format("{0:dd/MM/yy \nhh:mm:ss}", saveFile.LastWriteTime);
+		// The time shown is the file's last write time, on the 24-hour clock.
+		var result = lastLang + string.Format("{0:dd/MM/yy \nHH:mm:ss}", saveFile.LastWriteTime);
 		lastLang = string.Empty;
 		return result;
 	}

@@ -83,22 +83,26 @@ public class CloudTests : SaveCloudTest {
 	}
 
 	[Fact]
-	public void GameSavesQueue_OneJobAtATime_TenRetries_UnmatchedResultsKept() {
+	public void GameSavesQueue_OneJobAtATime_TenRetries_StaleResultsIgnored() {
 		Boot(true, 100);
 		IGameSavesInterface saves = GamingPlatformManager.GameSaves;
-		// A delete result that no queued job asked for.
+		// Delete results that no queued job asked for: a success, then a failure.
+		Singleton<GooglePlaySavedGamesManager>.Instance.DeleteSpanshotByName("SLOT3__ProfileInfo.json");
 		Singleton<GooglePlaySavedGamesManager>.Instance.DeleteSpanshotByName("SLOT3__ProfileInfo.json");
 		EngineHost.RunFrames(5);
 		saves.LoadGame("missing");
+		// A load picked in the native saves UI, heard while the job's own load is under way.
+		Singleton<GooglePlaySavedGamesManager>.Instance.LoadSpanshotByName("SLOT1__ProfileInfo.json");
 		saves.DeleteSavedGame("SLOT2__ProfileInfo.json");
 		saves.DeleteSavedGame("missing");
 		EngineHost.RunSeconds(3);
 		string log = Log.ToString();
 		Assert.Equal(11, Count("Act Load missing"));
 		Assert.True(log.IndexOf("End (fail)Load missing") < log.IndexOf("Act Delete SLOT2__ProfileInfo.json"));
+		Assert.Equal(1, Count("Act Delete SLOT2__ProfileInfo.json"));
 		Assert.True(log.IndexOf("End (Success)Delete SLOT2__ProfileInfo.json") < log.IndexOf("Act Delete missing"));
-		Assert.Equal(1, Count("Act Delete missing"));
-		Assert.Contains("End (Success)Delete missing", log);
+		Assert.Equal(11, Count("Act Delete missing"));
+		Assert.Contains("End (fail)Delete missing", log);
 		Assert.Equal(new[] { "SLOT1__ProfileInfo.json" }, Cloud());
 	}
 

@@ -62,12 +62,12 @@ namespace TelteVel.Implementations.GooglePlay
                 return;
             }
             /// <summary>
-            /// True when the given type equals this element's type. Only the operation type is
-            /// compared, never the title.
+            /// True when the given result is this element's: the same operation type and, for a
+            /// success, the same title. A failure names no title, so any failure of the type counts.
             /// </summary>
-            public bool CheckEnd (QueueOperationType type)
+            public bool CheckEnd (GPQueueElement result)
             {
-                return type == this.type ? true : false;
+                return result.type == this.type && (!result.success || result.param == this.param) ? true : false;
             }
         }
 
@@ -78,7 +78,8 @@ namespace TelteVel.Implementations.GooglePlay
         private Queue<GPQueueElement> actions = new Queue<GPQueueElement>();
         /// <summary>
         /// Result notifications from the plugin, recorded as elements whose success flag carries
-        /// the outcome. They are matched to the current job by operation type alone.
+        /// the outcome and whose param holds the title a success names. They are matched to the
+        /// current job by CheckEnd.
         /// </summary>
         private List<GPQueueElement> callbacks = new List<GPQueueElement>();
         //-------------------------------------
@@ -141,17 +142,17 @@ namespace TelteVel.Implementations.GooglePlay
                     if (!currentAction.done)
                     {
                         // Act runs only while done is false, so a job is not reissued while it
-                        // waits for its result.
+                        // waits for its result. Results heard before the request is issued are not
+                        // its own, so they are dropped.
+                        callbacks.Clear();
                         currentAction.Act();
                     }
                     else
                     {
-                        // Stops at the first callback whose type matches. A result meant for
-                        // another request of the same type would still be consumed by the current
-                        // job.
+                        // Stops at the first callback that CheckEnd matches to the current job.
                         foreach (var callback in callbacks)
                         {
-                            if (currentAction.CheckEnd(callback.type))
+                            if (currentAction.CheckEnd(callback))
                             {
                                 callback.done = true;
 
@@ -179,8 +180,8 @@ namespace TelteVel.Implementations.GooglePlay
                                 break;
                             }
                         }
-                        // Only matched callbacks are removed. Unmatched ones stay and can satisfy
-                        // a later job of that type.
+                        // Only matched callbacks are removed here. Unmatched ones are dropped when
+                        // the next request is issued.
                         callbacks.RemoveAll(c => c.done);
                     }
                 }
@@ -315,8 +316,7 @@ namespace TelteVel.Implementations.GooglePlay
 
         private void OnActionNewGameSaveRequest()
         {
-            // Records a successful Add result. A pending Add job is then finished even though no
-            // snapshot was written by it.
+            // Records a successful Add result that names no title, so it finishes no pending Add job.
             callbacks.Add(new GPQueueElement() { type = QueueOperationType.Add, success = true });
             if (CreateNewGameSaveRequest != null)
             {
@@ -327,7 +327,7 @@ namespace TelteVel.Implementations.GooglePlay
         private void OnActionGameSaveResult(GP_SpanshotLoadResult result)
         {
             // The result is recorded for the queue before any listener runs, whatever the outcome.
-            callbacks.Add(new GPQueueElement() { type = QueueOperationType.Add, success = result.IsSucceeded});
+            callbacks.Add(new GPQueueElement() { type = QueueOperationType.Add, param = result.IsSucceeded ? result.Snapshot.meta.Title : null, success = result.IsSucceeded});
             if (result.IsSucceeded)
             {
                 Debug.Log("GPSaves: Game save: " + result.Snapshot.meta.Title + " is saved correctly.");
@@ -370,7 +370,7 @@ namespace TelteVel.Implementations.GooglePlay
 
         private void OnActionGameSaveRemoved(GP_DeleteSnapshotResult result)
         {
-            callbacks.Add(new GPQueueElement() { type = QueueOperationType.Delete, success = result.IsSucceeded });
+            callbacks.Add(new GPQueueElement() { type = QueueOperationType.Delete, param = result.SnapshotId, success = result.IsSucceeded });
             if (result.IsSucceeded)
             {
                 Debug.Log("GPSaves: Game save '" + result.SnapshotId + "' is deleted correctly.");
@@ -393,7 +393,7 @@ namespace TelteVel.Implementations.GooglePlay
 
         private void OnActionGameSaveLoaded(GP_SpanshotLoadResult result)
         {
-            callbacks.Add(new GPQueueElement() { type = QueueOperationType.Load, success = result.IsSucceeded });
+            callbacks.Add(new GPQueueElement() { type = QueueOperationType.Load, param = result.IsSucceeded ? result.Snapshot.meta.Title : null, success = result.IsSucceeded });
             if (result.IsSucceeded)
             {
                 Debug.Log("GPSaves: Game save is correct loaded.");

@@ -28,7 +28,7 @@ public class CloudTests : SaveCloudTest {
 		Touch(InDay, "BeatCopInDaySave02_0930.json");
 		Boot(true, 2);
 		Assert.True(InGameSaveManager.Synchronizing);
-		EngineHost.RunSeconds(2);
+		for (int i = 0; i < 500 && InGameSaveManager.Synchronizing; i++) EngineHost.RunFrame();
 		Assert.False(InGameSaveManager.Synchronizing);
 		Assert.Equal(new[] { Save0930 }.Concat(Infos), Cloud());
 		Assert.Equal(File.ReadAllBytes(Path.Combine(InDay, "BeatCopInDaySave02_0930.json")), CloudData(Save0930));
@@ -61,7 +61,9 @@ public class CloudTests : SaveCloudTest {
 		File.WriteAllText(Path.Combine(InDay, "BeatCopInDaySave02_1000.json"), "local");
 		ProfileChooser.WriteToProfileInfo(false, DateTime.Now);
 		byte[] local = File.ReadAllBytes(Path.Combine(Slot, "ProfileInfo.json"));
-		Boot(true, 100);
+		// The cloud is up to date once the sync reports done.
+		Boot(true, 2);
+		for (int i = 0; i < 500 && InGameSaveManager.Synchronizing; i++) EngineHost.RunFrame();
 		Assert.Equal(new[] { Save1000 }.Concat(Infos), Cloud());
 		Assert.Equal(local, CloudData("SLOT1__ProfileInfo.json"));
 		Assert.Equal("local", Encoding.UTF8.GetString(CloudData(Save1000)));

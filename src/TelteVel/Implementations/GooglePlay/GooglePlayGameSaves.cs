@@ -76,6 +76,7 @@ namespace TelteVel.Implementations.GooglePlay
         /// </summary>
         private GPQueueElement currentAction;
         private Queue<GPQueueElement> actions = new Queue<GPQueueElement>();
+        private int savesToQueue;
         /// <summary>
         /// Result notifications from the plugin, recorded as elements whose success flag carries
         /// the outcome and whose param holds the title a success names. They are matched to the
@@ -103,10 +104,10 @@ namespace TelteVel.Implementations.GooglePlay
         public Boolean Initialized { get; private set; }
 
         /// <summary>
-        /// Counts only queued jobs. A job that is in flight after being dequeued is not included,
-        /// so this reads false while the last job is still running.
+        /// Counts saves not yet queued, queued jobs and the job in flight, so this reads true until
+        /// the last job ends.
         /// </summary>
-        public Boolean Synchronizing { get { return actions.Count > 0; } }
+        public Boolean Synchronizing { get { return savesToQueue > 0 || actions.Count > 0 || currentAction != null; } }
 
         public void Initialize()
         {
@@ -223,6 +224,7 @@ namespace TelteVel.Implementations.GooglePlay
                 Debug.Log("GPSaves: Game save module is not initialized! Function: SaveGame");
                 return;
             }
+            savesToQueue++;
             GamingPlatformManager.StartChildCoroutine(MakeNewGameSave(gameSave));
         }
 
@@ -243,6 +245,7 @@ namespace TelteVel.Implementations.GooglePlay
         private IEnumerator MakeNewGameSave (GameSave gameSave)
         {
             yield return new WaitForEndOfFrame();
+            savesToQueue--;
             actions.Enqueue(new GPQueueElement() { type = QueueOperationType.Add, param = gameSave.SaveDescription.Title, arg = gameSave});
         }
 

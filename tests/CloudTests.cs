@@ -144,6 +144,10 @@ public class CloudTests : SaveCloudTest {
 		Assert.False(GamingPlatformManager.Initialized);
 		Assert.False(GamingPlatformManager.GameSaves.Initialized);
 		Assert.False(new GooglePlayGamingPlatform().IsInternetConnectionAvailable());
+		// Off Android, a platform with no listener yet still initializes.
+		GooglePlayGamingPlatform bare = new GooglePlayGamingPlatform();
+		bare.Initialize();
+		bare.Shutdown();
 
 		Boot(true, 0);
 		List<ConnectionState> states = new List<ConnectionState>();

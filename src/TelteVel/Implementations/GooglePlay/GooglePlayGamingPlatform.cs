@@ -59,10 +59,9 @@ namespace TelteVel.Implementations.GooglePlay
                 // Once we have all needed Google Play callbacks registered we can start connecting to the service
                 Singleton<GooglePlayConnection>.Instance.Connect();
             }
-            else
+            else if (ConnectionStateChanged != null)
             {
-                // Off Android the event is raised directly without a null check, so a missing
-                // subscriber here throws NullReferenceException.
+                // Off Android the disconnected state is reported to any listener at once.
                 ConnectionStateChanged(ConnectionState.Disconnected);
             }
         }

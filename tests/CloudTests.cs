@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Text;
+using System.Threading.Tasks;
 using SA.Common.Pattern;
 using TelteVel;
 using TelteVel.Implementations.GooglePlay;
@@ -143,7 +145,17 @@ public class CloudTests : SaveCloudTest {
 		Assert.Equal(ConnectionState.Disconnected, InGameSaveManager.CloudConnectionState);
 		Assert.False(GamingPlatformManager.Initialized);
 		Assert.False(GamingPlatformManager.GameSaves.Initialized);
+		// The check sends its request: here to a local proxy, which answers; once it is gone, nothing does.
+		HttpListener proxy = new HttpListener();
+		proxy.Prefixes.Add("http://+:47613/");
+		proxy.Start();
+		IWebProxy systemProxy = WebRequest.DefaultWebProxy;
+		WebRequest.DefaultWebProxy = new WebProxy("http://localhost:47613/");
+		Task.Run(() => proxy.GetContext().Response.Close());
+		Assert.True(new GooglePlayGamingPlatform().IsInternetConnectionAvailable());
+		proxy.Stop();
 		Assert.False(new GooglePlayGamingPlatform().IsInternetConnectionAvailable());
+		WebRequest.DefaultWebProxy = systemProxy;
 		// Off Android, a platform with no listener yet still initializes.
 		GooglePlayGamingPlatform bare = new GooglePlayGamingPlatform();
 		bare.Initialize();

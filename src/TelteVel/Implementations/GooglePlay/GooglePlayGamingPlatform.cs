@@ -92,9 +92,12 @@ namespace TelteVel.Implementations.GooglePlay
                 {
                     HttpWebRequest iNetRequest = (HttpWebRequest)WebRequest.Create("http://google.com");
                     iNetRequest.Timeout = 10000;
-                    // HaveResponse is read without a request being sent, so the method reports
-                    // false unless creating the request throws. Any exception also gives false.
-                    return iNetRequest.HaveResponse;
+                    // The request is sent and its response awaited; no response, or any
+                    // exception, gives false.
+                    using (iNetRequest.GetResponse())
+                    {
+                        return iNetRequest.HaveResponse;
+                    }
                 }
                 catch (Exception)
                 {

@@ -111,6 +111,11 @@ namespace TelteVel.Implementations.GooglePlay
 
         public void Initialize()
         {
+            // Already initialized: a second call would start a second loop and subscribe twice.
+            if (Initialized)
+            {
+                return;
+            }
             Initialized = true;
             RegisterCallbacks();
 
@@ -122,16 +127,22 @@ namespace TelteVel.Implementations.GooglePlay
         public void Shutdown()
         {
             UnregisterCallbacks();
+            Initialized = false;
+            if (currentAction != null)
+            {
+                // Its result is no longer heard, so the job is issued again after the next Initialize.
+                currentAction.done = false;
+            }
         }
 
         /// <summary>
-        /// Runs once per frame indefinitely. Each frame it either issues the current job or looks
+        /// Runs once per frame until Shutdown. Each frame it either issues the current job or looks
         /// for its result. On failure it retries by clearing done, so the job is reissued next
         /// frame. When a result is consumed, or after the last retry, it moves on.
         /// </summary>
         private IEnumerator UpdateCoroutine()
         {
-            while (true)
+            while (Initialized)
             {
                 if (currentAction == null && actions.Count > 0)
                 {

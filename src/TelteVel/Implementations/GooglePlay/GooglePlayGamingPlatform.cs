@@ -272,7 +272,7 @@ namespace TelteVel.Implementations.GooglePlay
         }
         /// <summary>
         /// Subsystems are initialized on every connect. Reconnecting calls Initialize again, which
-        /// subscribes callbacks again and, for game saves, starts another update coroutine.
+        /// subscribes callbacks again; game saves, still initialized, ignore it.
         /// </summary>
         private void OnActionPlayerConnected()
         { 

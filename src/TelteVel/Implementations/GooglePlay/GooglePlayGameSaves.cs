@@ -47,8 +47,11 @@ namespace TelteVel.Implementations.GooglePlay
                         break;
                     case QueueOperationType.Add:
                         var save = (GameSave)arg;
-                        // A new empty 0x0 texture is passed as the cover image on every save.
-                        Singleton<GooglePlaySavedGamesManager>.Instance.CreateNewSnapshot(save.SaveDescription.Title, save.SaveDescription.TextDescription, new Texture2D(0, 0), save.Data,save.SaveDescription.TotalPlayedTime);
+                        // A new empty 0x0 texture is passed as the cover image on every save and
+                        // destroyed once the request is made.
+                        var cover = new Texture2D(0, 0);
+                        Singleton<GooglePlaySavedGamesManager>.Instance.CreateNewSnapshot(save.SaveDescription.Title, save.SaveDescription.TextDescription, cover, save.Data,save.SaveDescription.TotalPlayedTime);
+                        UnityEngine.Object.Destroy(cover);
                         break;
                     case QueueOperationType.Load:
                         Singleton<GooglePlaySavedGamesManager>.Instance.LoadSpanshotByName(param);

@@ -346,7 +346,7 @@ public class MenuTests : EngineTest, IDisposable {
 		Assert.Equal(MainMenuStates.None, Menu());
 	}
 
-	// Fails: MainMenu.LoadSpecificDay sets Game.IsLoadSpecificDay before the parse refuses the text.
+	// MainMenu.LoadSpecificDay sets Game.IsLoadSpecificDay only after the parse accepts the text.
 	[Fact]
 	public void DayField_RefusedTextLeavesContinueLoadingTheNewestAutosave() {
 		Everywhere(new[] { 2, 930, 5 });

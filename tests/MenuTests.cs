@@ -34,9 +34,6 @@ public class MenuTests : EngineTest, IDisposable {
 
 	static void Defaults() {
 		Time.deltaTime = 0.02f;
-		Screen.width = 1920;
-		Screen.height = 1080;
-		Screen.fullScreen = true;
 		Strings.ChangeLanguage(Strings.CodeToLanguage("en"));
 		InGameSaveManager.profileStruct = default(ProfileChooser.ProfileInfoStruct);
 		InGameSaveManager.choosenProfilePath = InGameSaveManager.profileDaySavesPath = InGameSaveManager.profileInDaySavesPath = null;

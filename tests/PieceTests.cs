@@ -25,8 +25,6 @@ public class PieceTests : EngineTest, IDisposable {
 	}
 
 	static void Defaults() {
-		Screen.width = 1920;
-		Screen.height = 1080;
 		Game.IsAndroidTV = false;
 		GUI.color = Color.white;
 		LoadGameMenu.savePath = LoadGameMenu.saveName = string.Empty;

@@ -19,6 +19,9 @@ public abstract class EngineTest : IDisposable {
 		Directory.CreateDirectory(DataPath);
 		Application.persistentDataPath = DataPath;
 		Application.platform = RuntimePlatform.LinuxPlayer;
+		Screen.width = 1920;
+		Screen.height = 1080;
+		Screen.fullScreen = true;
 		Console.SetOut(Log);
 	}
 

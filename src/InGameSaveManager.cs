@@ -2082,11 +2082,11 @@ public static class InGameSaveManager {
 		public bool isSimplePasserby;
 		public bool isPanicked;
 		public bool isUsed;
-		public PassingNPCToSave(Vector3 spwn, Vector3 dspwn, bool sSmplPssrby, bool sPnckd) {
-			spawnPos = spwn;
-			despawnPos = dspwn;
-			isSimplePasserby = sSmplPssrby;
-			isPanicked = sPnckd;
+		public PassingNPCToSave(Vector3 spawnPos, Vector3 despawnPos, bool isSimplePasserby, bool isPanicked) {
+			this.spawnPos = spawnPos;
+			this.despawnPos = despawnPos;
+			this.isSimplePasserby = isSimplePasserby;
+			this.isPanicked = isPanicked;
 			isUsed = true;
 		}
 		public PassingNPCToSave(bool notUsed) {
@@ -2103,11 +2103,11 @@ public static class InGameSaveManager {
 		public Vector3 despawnPos;
 		public Vector3 destinationPos;
 		public bool onSecondHalf;
-		public SpectatorNPCToSave(Vector3 spwnPos, Vector3 dspwnPos, Vector3 dstntnPos, bool nScndHlf) {
-			spawnPos = spwnPos;
-			despawnPos = dspwnPos;
-			destinationPos = dstntnPos;
-			onSecondHalf = nScndHlf;
+		public SpectatorNPCToSave(Vector3 spawnPos, Vector3 despawnPos, Vector3 destinationPos, bool onSecondHalf) {
+			this.spawnPos = spawnPos;
+			this.despawnPos = despawnPos;
+			this.destinationPos = destinationPos;
+			this.onSecondHalf = onSecondHalf;
 		}
 	}
 
@@ -2118,13 +2118,13 @@ public static class InGameSaveManager {
 		public bool exitImmediately;
 		public Vector3 currentDestinationPos;
 		public DriverNPCState DNPCState;
-		public DriverNPCToSave(string crNm, int prkngSlt, bool xtMmdtl, Vector3 crrntDstntnPs, DriverNPCState DNPCStt, bool IDSE) {
-			carName = crNm;
-			parkingSlot = prkngSlt;
-			exitImmediately = xtMmdtl;
-			currentDestinationPos = crrntDstntnPs;
-			DNPCState = DNPCStt;
-			IsDriverScriptEnabled = IDSE;
+		public DriverNPCToSave(string carName, int parkingSlot, bool exitImmediately, Vector3 currentDestinationPos, DriverNPCState DNPCState, bool IsDriverScriptEnabled) {
+			this.carName = carName;
+			this.parkingSlot = parkingSlot;
+			this.exitImmediately = exitImmediately;
+			this.currentDestinationPos = currentDestinationPos;
+			this.DNPCState = DNPCState;
+			this.IsDriverScriptEnabled = IsDriverScriptEnabled;
 		}
 	}
 

@@ -913,7 +913,7 @@ public static class InGameSaveManager {
 
 	//This function removes in-day saves that are too old or newer than given day and hour, then clears day saves after given day
 	public static void RemoveUnneededSaves(string day, string hour) {
-		int theseday = GiveIntFromString(day), thosedays = GiveIntFromString(hour);
+		int givenDay = GiveIntFromString(day), givenHour = GiveIntFromString(hour);
 		string currentPath = profileInDaySavesPath;
 
 		DirectoryInfo dirInfo = new DirectoryInfo(currentPath);
@@ -926,13 +926,13 @@ public static class InGameSaveManager {
 			// "0930". A file named otherwise throws here.
 			int currday = GiveIntFromString(SingleFile.Name.Substring(16, 2));
 			int currhour = GiveIntFromString(SingleFile.Name.Substring(SingleFile.Name.Length - 9, 4));
-			if (IsTooOld(currday, currhour, theseday, thosedays)) {
-				Debug.LogError("[InGameSaveManager]RemoveUnneededSaves() " + currday + ":" + currhour + " is too old compare to " + theseday + ":" + thosedays);
+			if (IsTooOld(currday, currhour, givenDay, givenHour)) {
+				Debug.LogError("[InGameSaveManager]RemoveUnneededSaves() " + currday + ":" + currhour + " is too old compare to " + givenDay + ":" + givenHour);
 				filesToRemove.Add(SingleFile);
 			}
 			// Saves later than the given day and time are dropped too, so saving after loading an
 			// older save removes the branch that came after it.
-			if (currday > theseday || (currday == theseday && currhour > thosedays)) {
+			if (currday > givenDay || (currday == givenDay && currhour > givenHour)) {
 				Debug.Log(SingleFile.Name + " za nowy");
 				filesToRemove.Add(SingleFile);
 			}
@@ -952,7 +952,7 @@ public static class InGameSaveManager {
 			filesToRemove[filesToRemove.Count - 1].Delete();
 			filesToRemove.RemoveAt(filesToRemove.Count - 1);
 		}
-		ClearSavedGamesUntillDay(theseday, SaveRemovedOnCloud);
+		ClearSavedGamesUntillDay(givenDay, SaveRemovedOnCloud);
 	}
 
 	//This function return last saved file, mostly is used to compare in RemoveUnneededSaves()
@@ -1361,7 +1361,7 @@ public static class InGameSaveManager {
 		}
 	}
 
-	private static void FUNC(List<GameSaveDescription> allSaves) {
+	private static void LogSaveTitles(List<GameSaveDescription> allSaves) {
 		foreach(GameSaveDescription desc in allSaves) {
 			Debug.LogError(desc.Title);
 		}

@@ -107,7 +107,7 @@ public class ConfirmationWindow : MonoBehaviour
             }
             else if(fromWhere == "mobileOptions")
             {
-                ((OptionsMenu)Menus.Instance.optionsMenu.GetComponent<OptionsMenu>()).backBtn.Select();
+                Menus.Instance.optionsMenu.GetComponent<OptionsMenu>().backBtn.Select();
 
             }
         }

@@ -541,8 +541,7 @@ public static class InGameSaveManager {
 		return PNTS;
 	}
 	private static SpectatorNPCToSave Fun_SpectatorNPCToSave(GameObject GO) {
-		SpectatorNPCToSave SNTS;
-		SNTS = new SpectatorNPCToSave();
+		SpectatorNPCToSave SNTS = new SpectatorNPCToSave();
 		if (GO.GetComponent<SpectatorNPC>()) {
 			SpectatorNPC SN = GO.GetComponent<SpectatorNPC>();
 			SNTS = new SpectatorNPCToSave(SN.spawn == null ? Vector3.zero : SN.spawn.position, SN.despawn == null ? Vector3.zero : SN.despawn.position, SN.destination == null ? Vector3.zero : SN.destination.position, SN.onSecondHalf);
@@ -550,8 +549,7 @@ public static class InGameSaveManager {
 		return SNTS;
 	}
 	private static DriverNPCToSave Fun_DriverNPCToSave(GameObject GO) {
-		DriverNPCToSave DNTS;
-		DNTS = new DriverNPCToSave();
+		DriverNPCToSave DNTS = new DriverNPCToSave();
 		if (GO.GetComponent<DriverNPC>()) {
 			DriverNPC DN = GO.GetComponent<DriverNPC>();
 			DNTS = new DriverNPCToSave(DN.currentCar == null ? "NO_CAR" : DN.currentCar.name, DN.slot == null ? -1 : DN.slot.number, DN.exitImmediately, DN.currentDestination == null ? Vector3.zero : DN.currentDestination.position, DN.CurrentState, DN.enabled);
@@ -776,8 +774,7 @@ public static class InGameSaveManager {
 		// Only events at 905 or later qualify, and the save starts when the clock is within five
 		// units before the event time. Each event number and time pair forces at most one save.
 		if (_event.time >= 905) {
-			NameTime tmp;
-			tmp = new NameTime();
+			NameTime tmp = new NameTime();
 			tmp.no = _event.no;
 			tmp.time = _event.time;
 			if (Game.CurrentGameTime() >= _event.time - 5 && eventsForcingSave.Contains(_event.type) && !eventsForcedSave.Contains(tmp) && Game.CurrentGameTime() <= _event.time) {
@@ -796,7 +793,6 @@ public static class InGameSaveManager {
 	}
 
 	public static void LoadInteriors() {
-		InteriorManagerStructToSave IMSTS = DataToSave.IMSTS;
 		InteriorNPC.lastRandom = DataToSave.IMSTS.lastRandom;
 
 		foreach (KeyValuePair<string, InteriorNPCToSave> IT in DataToSave.IMSTS.interiors) {

@@ -127,7 +127,7 @@ public class MainMenu : StateKitLite<MainMenuStates>
         fader = Game.Instance.screenFader;
         // Starts fully black so WaitForFadeIn_Enter can fade the menu in from black.
         fader.Black();
-        int saves = Globals.UpdateSaveGameList();
+        Globals.UpdateSaveGameList();
         if (Globals.AnySaveGameExist())
         {
             continueBtn.interactable = true;
@@ -806,13 +806,11 @@ public class MainMenu : StateKitLite<MainMenuStates>
                     }
                     else if (fi != null)
                     {
-                        bool isNull;
-                        string auto;
-                        isNull = InGameSaveManager.GetLastSavedDay("NO") == null ? true : false;
+                        bool isNull = InGameSaveManager.GetLastSavedDay("NO") == null;
                         // Day digits sit at index 11 in the saved-day name and index 16 in the
                         // autosave name; the autosave is loaded only when its day is at least the
                         // saved day or there is no saved day.
-                        auto = InGameSaveManager.GetLastSavedDay("NO") == null ? string.Empty : InGameSaveManager.GetLastSavedDay("NO").Name.Substring(11, 2);
+                        string auto = InGameSaveManager.GetLastSavedDay("NO") == null ? string.Empty : InGameSaveManager.GetLastSavedDay("NO").Name.Substring(11, 2);
 
                         if (isNull || InGameSaveManager.GiveIntFromString(auto) <= InGameSaveManager.GiveIntFromString(fi.Name.Substring(16, 2)))
                         {

@@ -231,8 +231,8 @@ public class OptionsMenu : MonoBehaviour {
         languageUpBtn.onClick.AddListener(LanguageUpBtnHandler);
         languageDownBtn.onClick.AddListener(LanguageDownBtnHandler);
 
-        ReplayKitUpBtn.onClick.AddListener(new UnityEngine.Events.UnityAction(ReplayKitSwitch));
-        ReplayKitDownBtn.onClick.AddListener(new UnityEngine.Events.UnityAction(ReplayKitSwitch));
+        ReplayKitUpBtn.onClick.AddListener(ReplayKitSwitch);
+        ReplayKitDownBtn.onClick.AddListener(ReplayKitSwitch);
 
         conversationUpBtn.onClick.AddListener(ConversationUpBtnHandler);
         conversationDownBtn.onClick.AddListener(ConversationDownBtnHandler);
@@ -262,8 +262,8 @@ public class OptionsMenu : MonoBehaviour {
         languageDownBtn.onClick.RemoveListener(LanguageDownBtnHandler);
 
         if (ReplayKitUpBtn != null && ReplayKitDownBtn != null) {
-            ReplayKitUpBtn.onClick.RemoveListener(new UnityEngine.Events.UnityAction(ReplayKitSwitch));
-            ReplayKitDownBtn.onClick.RemoveListener(new UnityEngine.Events.UnityAction(ReplayKitSwitch));
+            ReplayKitUpBtn.onClick.RemoveListener(ReplayKitSwitch);
+            ReplayKitDownBtn.onClick.RemoveListener(ReplayKitSwitch);
         }
 
         conversationUpBtn.onClick.RemoveListener(ConversationUpBtnHandler);

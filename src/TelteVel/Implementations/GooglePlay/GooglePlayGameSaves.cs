@@ -70,7 +70,7 @@ namespace TelteVel.Implementations.GooglePlay
             /// </summary>
             public bool CheckEnd (GPQueueElement result)
             {
-                return result.type == this.type && (!result.success || result.param == this.param) ? true : false;
+                return result.type == this.type && (!result.success || result.param == this.param);
             }
         }
 

@@ -1667,7 +1667,7 @@ public static class InGameSaveManager {
 			if (gameSave != null) {
 				Debug.Log("[InGameSaveManager]Received " + gameSave.Data.Length + " bytes for " + gameSave.SaveDescription.Title);
 				// Fixes a title written with a lower-case "s" so it matches the local folder name.
-				gameSave.SaveDescription.Title = gameSave.SaveDescription.Title.Replace("BeatCopInDaysaves18", "BeatCopInDaySaves18");
+				gameSave.SaveDescription.Title = gameSave.SaveDescription.Title.Replace($"BeatCopInDaysaves{SAVE_GAME_VERSION:D2}", $"BeatCopInDaySaves{SAVE_GAME_VERSION:D2}");
 				string profilesDir = Path.GetFullPath(Path.Combine(Application.persistentDataPath, "Profiles"));
 				string temp = Path.GetFullPath(Path.Combine(profilesDir, gameSave.SaveDescription.Title.Replace("__", Path.DirectorySeparatorChar + "")));
 				// Writes only under the Profiles folder, so a title holding ".." cannot place a
@@ -1920,11 +1920,11 @@ public static class InGameSaveManager {
 	}
 
 	private static string GetSaveFolder(string path) {
-		if (path.Contains("BeatCopInDaySaves18")) {
-			return "BeatCopInDaySaves18";
+		if (path.Contains($"BeatCopInDaySaves{SAVE_GAME_VERSION:D2}")) {
+			return $"BeatCopInDaySaves{SAVE_GAME_VERSION:D2}";
 		}
-		if (path.Contains("BeatCopSaves18")) {
-			return "BeatCopSaves18";
+		if (path.Contains($"BeatCopSaves{SAVE_GAME_VERSION:D2}")) {
+			return $"BeatCopSaves{SAVE_GAME_VERSION:D2}";
 		}
 		return "BLAD";
 	}

@@ -26,7 +26,7 @@ public class CloudTests : SaveCloudTest {
 	}
 
 	[Fact]
-	public void Job19_SyncAtStartUpUploadsEveryLocalSaveToAnEmptyCloud() {
+	public void SyncAtStartUpUploadsEveryLocalSaveToAnEmptyCloud() {
 		Touch(InDay, "BeatCopInDaySave02_0930.json");
 		Boot(true, 2);
 		Assert.True(InGameSaveManager.Synchronizing);
@@ -140,7 +140,7 @@ public class CloudTests : SaveCloudTest {
 	}
 
 	[Fact]
-	public void Job20_PlatformConnectsOnAndroidOnlyAndShutsDown() {
+	public void PlatformConnectsOnAndroidOnlyAndShutsDown() {
 		Boot();
 		Assert.Equal(ConnectionState.Disconnected, InGameSaveManager.CloudConnectionState);
 		Assert.False(GamingPlatformManager.Initialized);
@@ -180,7 +180,7 @@ public class CloudTests : SaveCloudTest {
 	}
 
 	[Fact]
-	public void Job21_AchievementsMappedClampedAndSkippedWhileDisabled() {
+	public void AchievementsMappedClampedAndSkippedWhileDisabled() {
 		Boot(true, 100);
 		IAchievementsInterface a = GamingPlatformManager.Achievements;
 		List<Achievement> list = null;
@@ -238,7 +238,7 @@ public class CloudTests : SaveCloudTest {
 	}
 
 	[Fact]
-	public void Job21_BillingUnpaid() {
+	public void BillingUnpaid() {
 		Boot(true, 100);
 		IInAppPurchasesInterface p = GamingPlatformManager.InAppPurchases;
 		Assert.False(p.IsDlcPurchased("FullGame"));
@@ -252,7 +252,7 @@ public class CloudTests : SaveCloudTest {
 	}
 
 	[Fact]
-	public void Job22_UploadImagePulsesWhileSyncingAndHidesAfter() {
+	public void UploadImagePulsesWhileSyncingAndHidesAfter() {
 		Boot(true, 1);
 		GameObject upload = GameObject.Find("uploadImage");
 		Image image = upload.GetComponent<Image>();

@@ -11,7 +11,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 1-12: a new run of the start program (its scene, Android, typed commands), saves made by the game's own code.
+// A new run of the start program (its scene, Android, typed commands), saves made by the game's own code.
 public class MenuTests : EngineTest, IDisposable {
 	static readonly string[] Slots = { "SLOT1", "SLOT2", "SLOT3" };
 
@@ -86,7 +86,7 @@ public class MenuTests : EngineTest, IDisposable {
 	}
 
 	[Fact]
-	public void Job01_StartUpFadesInWaitsForSyncAndTapThenShowsTheMenuByTheSaves() {
+	public void StartUpFadesInWaitsForSyncAndTapThenShowsTheMenuByTheSaves() {
 		Everywhere(new[] { 2, 930, 5 });
 		Time.deltaTime = 0.25f;
 		EngineHost.RunFrames(2);
@@ -117,7 +117,7 @@ public class MenuTests : EngineTest, IDisposable {
 	}
 
 	[Fact]
-	public void Job02_ProfileSlotsShowTheirNewestSaveAndAcceptSwitchesFolders() {
+	public void ProfileSlotsShowTheirNewestSaveAndAcceptSwitchesFolders() {
 		Use("SLOT2");
 		Save(2, 930, 5);
 		StartUp();
@@ -147,7 +147,7 @@ public class MenuTests : EngineTest, IDisposable {
 	}
 
 	[Fact]
-	public void Job03_NewGameAsksWhenSavesExistThenClearsGameOverAndFadesToIntro() {
+	public void NewGameAsksWhenSavesExistThenClearsGameOverAndFadesToIntro() {
 		Everywhere(new[] { 2, 930, 5 });
 		StartUp();
 		InGameSaveManager.profileStruct.GameOver = true;
@@ -168,7 +168,7 @@ public class MenuTests : EngineTest, IDisposable {
 	}
 
 	[Fact]
-	public void Job04_ContinueAfterGameOverOffersTheChoiceAndOtherwiseLoadsTheNewestAutosave() {
+	public void ContinueAfterGameOverOffersTheChoiceAndOtherwiseLoadsTheNewestAutosave() {
 		Everywhere(new[] { 2, 930, 5, 2, 1000, 7 });
 		StartUp();
 		InGameSaveManager.profileStruct.GameOver = true;
@@ -221,7 +221,7 @@ public class MenuTests : EngineTest, IDisposable {
 	}
 
 	[Fact]
-	public void Job05_LoadMenuListsInDaySavesNavigatesAndAsksUnlessNewest() {
+	public void LoadMenuListsInDaySavesNavigatesAndAsksUnlessNewest() {
 		Everywhere(new int[0], 1);
 		StartUp();
 		Transform content = LoadGameMenu.Instance.scrollViewContent.transform;
@@ -270,7 +270,7 @@ public class MenuTests : EngineTest, IDisposable {
 	}
 
 	[Fact]
-	public void Job06_OptionsApplyStoresAndSwitchesLanguage_BackWithChangesAsksAndRestores() {
+	public void OptionsApplyStoresAndSwitchesLanguage_BackWithChangesAsksAndRestores() {
 		StartUp();
 		Do("click optionsBtn");
 		Assert.Equal(InGameMenuState.Options, Menus.Instance.GetCurrentState());
@@ -309,7 +309,7 @@ public class MenuTests : EngineTest, IDisposable {
 	}
 
 	[Fact]
-	public void Job07_RewindListsDaySavesAndLeadsToBriefing_DayFieldRefusesText() {
+	public void RewindListsDaySavesAndLeadsToBriefing_DayFieldRefusesText() {
 		Everywhere(new int[0], 1, 2);
 		StartUp();
 		MainMenu.Instance.DayBtnHandler(1);
@@ -356,7 +356,7 @@ public class MenuTests : EngineTest, IDisposable {
 	}
 
 	[Fact]
-	public void Job08_CreditsThenQuitEndsTheProgramWithAnalytics() {
+	public void CreditsThenQuitEndsTheProgramWithAnalytics() {
 		StartUp();
 		Do("click creditsBtn");
 		Do("wait 0.5");
@@ -369,7 +369,7 @@ public class MenuTests : EngineTest, IDisposable {
 	}
 
 	[Fact]
-	public void Job09_PauseMenuFromBriefingAndGame() {
+	public void PauseMenuFromBriefingAndGame() {
 		Everywhere(new int[0], 1);
 		StartUp();
 		Do("click continueBtn");
@@ -431,14 +431,14 @@ public class MenuTests : EngineTest, IDisposable {
 	}
 
 	[Fact]
-	public void Job10_AchievementsButtonAsksForTheNativeScreen() {
+	public void AchievementsButtonAsksForTheNativeScreen() {
 		StartUp();
 		Do("click achievementsBtn");
 		Assert.Contains("[Log] Google Play: achievements UI shown", Log.ToString());
 	}
 
 	[Fact]
-	public void Job11_BuyAndRestoreStayUnpaid() {
+	public void BuyAndRestoreStayUnpaid() {
 		StartUp();
 		Do("click buyFullGameBtn");
 		Do("click restorePurchasesBtn");
@@ -449,7 +449,7 @@ public class MenuTests : EngineTest, IDisposable {
 	}
 
 	[Fact]
-	public void Job12_ClearCloudDeletesEveryCloudSave() {
+	public void ClearCloudDeletesEveryCloudSave() {
 		Everywhere(new[] { 2, 930, 5 });
 		StartUp();
 		string cloud = GooglePlaySavedGamesManager.CloudFolder;

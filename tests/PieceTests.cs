@@ -13,7 +13,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 23-35: the in-game pieces, driven frame by frame by the engine stand-in.
+// The in-game pieces, driven frame by frame by the engine stand-in.
 public class PieceTests : EngineTest, IDisposable {
 	public PieceTests() {
 		Defaults();

@@ -98,7 +98,7 @@ public abstract class SaveCloudTest : EngineTest {
 
 public class SaveTests : SaveCloudTest {
 	[Fact]
-	public void Job13_SaveOnDemandWritesPrunesUploadsAndShowsSaving() {
+	public void SaveOnDemandWritesPrunesUploadsAndShowsSaving() {
 		Touch(InDay, "BeatCopInDaySave01_1500.json", "BeatCopInDaySave02_0300.json", "BeatCopInDaySave02_1000.json");
 		Touch(Days, "BeatCopSave02.json", "BeatCopSave03.json");
 		Boot(true, 100);
@@ -128,7 +128,7 @@ public class SaveTests : SaveCloudTest {
 	}
 
 	[Fact]
-	public void Job14_LoadOnDemandRestoresWhatWasSaved() {
+	public void LoadOnDemandRestoresWhatWasSaved() {
 		Boot();
 		Game game = Game.Instance;
 		Globals.GameVariables["money"] = 7;
@@ -202,7 +202,7 @@ public class SaveTests : SaveCloudTest {
 	}
 
 	[Fact]
-	public void Job15_ForceSaveWithinFiveMinutesBeforeOncePerEventAndRobberyBlocks() {
+	public void ForceSaveWithinFiveMinutesBeforeOncePerEventAndRobberyBlocks() {
 		Boot();
 		Story.Event shoplifter = new Story.Event { type = Story.EventTypes.Shoplifter, no = 1, time = 1010 };
 		Globals.CurrentDay = 2;
@@ -232,7 +232,7 @@ public class SaveTests : SaveCloudTest {
 	}
 
 	[Fact]
-	public void Job16_GameOverWrittenAndNewestAutosaveDeletedHereAndInCloud() {
+	public void GameOverWrittenAndNewestAutosaveDeletedHereAndInCloud() {
 		Boot(true, 100);
 		SaveAt(2, 930);
 		SaveAt(2, 945);
@@ -255,7 +255,7 @@ public class SaveTests : SaveCloudTest {
 	}
 
 	[Fact]
-	public void Job17_SaveSummariesReadZipPlainJsonAndDaySaves() {
+	public void SaveSummariesReadZipPlainJsonAndDaySaves() {
 		Boot();
 		Assert.False(InGameSaveManager.AreThereSavesToLoad());
 		Globals.GameVariables["money"] = 25;
@@ -275,7 +275,7 @@ public class SaveTests : SaveCloudTest {
 	}
 
 	[Fact]
-	public void Job18_ActorRegistryAndEventCarsAsSaved() {
+	public void ActorRegistryAndEventCarsAsSaved() {
 		Boot();
 		ActorDefinition def = new ActorDefinition { name = "walker" };
 		GameObject[] people = new GameObject[3];
